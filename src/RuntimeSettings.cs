@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Profiling;
+
+/// <summary>
+/// The flag is false unless changed on the scene instance.
+/// </summary>
+public class RuntimeSettings : Singleton<RuntimeSettings>
+{
+    public bool isAmazonBuild = false;
+}

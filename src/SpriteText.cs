@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class SpriteText : MonoBehaviour
+{
+    public TextMesh textMesh;
+
+    void Start()
+    {
+        var parentTransform = transform.parent;
+        var parentRenderer = parentTransform.GetComponent<Renderer>();
+        var renderer = GetComponent<Renderer>();
+
+        // The same sorting layer and one order higher draw the text just above its parent sprite.
+        // A parent is required.
+        renderer.sortingLayerID = parentRenderer.sortingLayerID;
+        renderer.sortingOrder = parentRenderer.sortingOrder + 1;
+    }
+
+    public void SetText(string text)
+    {
+        textMesh.text = text;
+    }
+}
