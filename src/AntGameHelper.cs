@@ -1,6 +1,5 @@
 using System;
 using AC;
-using DG.Tweening;
 using UnityEngine;
 
 public class AntGameHelper : MonoBehaviour {

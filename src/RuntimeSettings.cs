@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Profiling;
 
 /// <summary>
 /// The flag is false unless changed on the scene instance.

@@ -1,6 +1,5 @@
 using AC;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
 
 public class ShowInventoryHelper : Singleton<ShowInventoryHelper>

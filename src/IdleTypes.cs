@@ -1,0 +1,8 @@
+public enum IdleTypes
+{
+    All,
+    IdleD,
+    IdleDL,
+    IdleU,
+    IdleUL
+}

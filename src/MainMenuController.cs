@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MainMenuController : MonoBehaviour
+{
+    /// <summary>
+    /// Set when New Game is confirmed and cleared once the new game has started.
+    /// </summary>
+    public static bool shouldStartNewGame;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SceneLoader : MonoBehaviour
+{
+    public static void SLoadScene(int buildIndex)
+    {
+        SceneManager.LoadScene(buildIndex);
+    }
+}
