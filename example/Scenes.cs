@@ -36,8 +36,8 @@ public static class Scenes
             return;
         }
         if (!menu) menu = Root("Menu", Menu);
-        if (name == "IntroVideo") scene = Root("IntroVideo", Intro);
-        if (name.Contains("_LOCATION")) scene = Root(name, Location);
+        // Scenes without an ant get the framework's default player, as the framework places it.
+        scene = Root(name, name == "IntroVideo" ? Intro : name.Contains("_LOCATION") ? Location : root => root.AddComponent<Player>());
     }
 
     static GameObject Root(string name, Action<GameObject> build)
@@ -248,7 +248,7 @@ public static class Scenes
             antBubble = bubble,
             antHintsManager = hints,
         });
-        var hintParent = Child(ant, "Hint");
+        var hintParent = Child(ant, "HintBubble");
         var hintContent = Add<SpriteRenderer>(hintParent, "HintContent", null, false);
         var hintText = Child(hintContent.gameObject, "HintText", true, typeof(TextMesh), typeof(Renderer));
         SceneFile.Set(hints, new
@@ -294,6 +294,7 @@ public static class Scenes
 
     static void Intro(GameObject root)
     {
+        root.AddComponent<Player>();
         var videoObject = Child(root, "IntroVideo", true, typeof(RawImage));
         var video = SceneFile.Add<StreamVideo>(videoObject, new
         {

@@ -254,6 +254,7 @@ public class AntHintsManager : Singleton<AntHintsManager>
 
             yield return new WaitForSeconds(0.4f);
 
+            ShouldShowNextHint = false;
             shouldShowTime = false;
         }
 

@@ -9,7 +9,19 @@ using Xunit;
 /// <summary>Each test starts the engine empty and builds its scenes with the example's scene code.</summary>
 public abstract class GameTest
 {
-    protected GameTest() => Scenes.Start();
+    protected GameTest()
+    {
+        Scenes.Start();
+        // The game's static state starts anew, as in a new process.
+        Field<System.Collections.IList>(typeof(AntHintsManager), "hintsToRemove").Clear();
+        SetStatic(typeof(PlayerJumpAnimation), "jumpWithFallAfter", 8);
+        AntBubble.lastShownRandomThought = -1;
+        CustomVideoPlayer.OnVideoCutsceneStateChanged = Utils.EmptyAction;
+        InventoryItemHelper.processing = false;
+    }
+
+    static void SetStatic(System.Type type, string name, object value) =>
+        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
 
     protected static void Load(string scene) => SceneManager.LoadScene(scene);
 
@@ -22,10 +34,10 @@ public abstract class GameTest
     /// <summary>A serialized or private field, read as the inspector would show it.</summary>
     protected static T Field<T>(object target, string name)
     {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
+        for (var type = target as System.Type ?? target.GetType(); type != null; type = type.BaseType)
         {
             var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(target);
+            if (field != null) return (T)field.GetValue(field.IsStatic ? null : target);
         }
         throw new System.MissingFieldException(name);
     }
