@@ -76,12 +76,12 @@ public static class Scenes
         var panel = Child(root, "PausePanel", false);
         var main = Child(panel, "MainContent");
         var buttons = Child(main, "Buttons");
-        var settings = Child(main, "Settings", false);
-        var about = Child(main, "About", false);
-        var gamepad = Child(main, "GamepadSettings", false);
+        var settings = Child(main, "SettingsPanel", false);
+        var about = Child(main, "AboutPanel", false);
+        var gamepad = Child(main, "GamepadSettingsPanel", false);
         var newGameDialog = Child(main, "NewGameDialog", false);
         var exitDialog = Child(main, "ExitDialog", false);
-        var howToPlay = Child(panel, "HowToPlay", false);
+        var howToPlay = Child(panel, "HowToPlayPanel", false);
         var continueButton = MakeButton(buttons, "Continue");
         var newGame = MakeButton(buttons, "NewGame");
         var openGamepad = MakeButton(settings, "Gamepad");
