@@ -91,7 +91,8 @@ public static class Scenes
         var sfxSlider = Add<Slider>(settings, "SFXSlider");
         var websiteLink = SceneFile.Add<OpenURL>(MakeButton(about, "Website").gameObject);
         SceneFile.Add<CrossOutButton>(MakeButton(about, "Credits").gameObject);
-        Add<PauseMenuAnimatedItem>(buttons, "AntPicture", new { targetAnchoredPosition = new Vector2(0, 120) }).gameObject.AddComponent<Image>();
+        var antPicture = Child(buttons, "AntPicture", true, typeof(RectTransform), typeof(Image));
+        SceneFile.Add<PauseMenuAnimatedItem>(antPicture, new { targetAnchoredPosition = new Vector2(0, 120) });
         Add<ConfirmControllerPanel>(root, "ConfirmController", new { timerText = Add<Text>(root, "ConfirmTimer") }, false);
 
         var content = Child(root, "MobileButtons");
@@ -109,7 +110,7 @@ public static class Scenes
         });
         var musics = Enumerable.Range(0, 3).Select(i => SceneFile.Add<Sound>(Audio(root, "LocationMusic" + i, 10).gameObject, new { soundType = SoundType.Music, relativeVolume = 0.5f })).ToArray();
 
-        SceneFile.Add<LocalizationManager>(root, new { fonts = BuildList.Take(13).Select((_, i) => new Font("Font" + i)).ToArray() });
+        SceneFile.Add<LocalizationManager>(root, new { fonts = Enumerable.Range(0, 13).Select(i => new Font("Font" + i)).ToArray() });
         root.AddComponent<CustomEventManager>();
         root.AddComponent<AutoSave>();
         root.AddComponent<RuntimeSettings>();
@@ -295,7 +296,7 @@ public static class Scenes
     static void Intro(GameObject root)
     {
         root.AddComponent<Player>();
-        var videoObject = Child(root, "IntroVideo", true, typeof(RawImage));
+        var videoObject = Child(root, "IntroVideoPlayer", true, typeof(RawImage));
         var video = SceneFile.Add<StreamVideo>(videoObject, new
         {
             image = videoObject.GetComponent<RawImage>(),

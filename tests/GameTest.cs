@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts the engine empty and builds its scenes with the example's scene code.</summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
     protected GameTest()
     {
@@ -19,6 +19,9 @@ public abstract class GameTest
         CustomVideoPlayer.OnVideoCutsceneStateChanged = Utils.EmptyAction;
         InventoryItemHelper.processing = false;
     }
+
+    /// <summary>No script threw during the test.</summary>
+    public void Dispose() => Assert.DoesNotContain(Debug.logs, line => line.StartsWith("Exception"));
 
     static void SetStatic(System.Type type, string name, object value) =>
         type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

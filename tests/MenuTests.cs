@@ -194,7 +194,6 @@ public class SettingsTests : GameTest
         Assert.Equal((0.6f, 0.9f), (PausePanel.MusicVolume, PausePanel.SFXVolume));
         Load("2_LOCATION");
         Assert.True(Logged("KickStarter not initiaized"));
-        Assert.DoesNotContain(Debug.logs, line => line.StartsWith("Exception"));
         var music = Find<Sound>("LocationMusic0");
         var birds = Find<Sound>("Birds");
         birds.relativeVolume = 0.5f;
