@@ -1,6 +1,4 @@
-using UnityEngine;
-
-public class InventoryItemHelper : MonoBehaviour
+public class InventoryItemHelper
 {
     /// <summary>
     /// True while an inventory item is being processed; the inventory is then left as it is.

@@ -1,6 +1,4 @@
-using UnityEngine;
-
-public class MainMenuController : MonoBehaviour
+public class MainMenuController
 {
     /// <summary>
     /// Set when New Game is confirmed and cleared once the new game has started.

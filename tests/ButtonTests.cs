@@ -69,30 +69,20 @@ public class ButtonTests : GameTest
     }
 
     [Theory]
-    [InlineData("2_LOCATION", "cutscene")]
-    [InlineData("4_LOCATION", "climbing")]
-    [InlineData("1_LOCATION", "climbing")]
-    public void TheInventoryIsKeptClosed(string scene, string state)
+    [InlineData("2_LOCATION", "cutscene", true)]
+    [InlineData("4_LOCATION", "climbing", true)]
+    [InlineData("1_LOCATION", "climbing", true)]
+    [InlineData("1_LOCATION", "climbing local7", false)]
+    public void TheInventoryIsKeptClosedInCutscenesAndWhileClimbing(string scene, string state, bool closed)
     {
         Load(scene);
         Host.MoveMouse(new Vector3(0, 1000));
-        if (state == "climbing") Find("Ant").SendMessage("AntClimbUp", 1);
+        if (state.Contains("local7")) KickStarter.localVariables.localVars[7].val = 1;
+        if (state.StartsWith("climbing")) Find("Ant").SendMessage("AntClimbUp", 1);
         else KickStarter.stateHandler.gameState = GameState.Cutscene;
         ShowInventoryHelper.Instance.OnInventoryButtonPressed(true);
         Host.Step();
-        Assert.True(Inventory.IsOff());
-    }
-
-    [Fact]
-    public void ClimbingInTheFirstLocationWithLocal7SetLeavesTheInventory()
-    {
-        Load("1_LOCATION");
-        Host.MoveMouse(new Vector3(0, 1000));
-        KickStarter.localVariables.localVars[7].val = 1;
-        Find("Ant").SendMessage("AntClimbUp", 1);
-        ShowInventoryHelper.Instance.OnInventoryButtonPressed(true);
-        Host.Step();
-        Assert.True(Inventory.IsVisible());
+        Assert.Equal(closed, Inventory.IsOff());
     }
 
     [Fact]
