@@ -125,8 +125,11 @@ public class AntTests : GameTest
     {
         GlobalVariables.SetBooleanValue(24, state != "24 unset");
         GlobalVariables.SetBooleanValue(23, state == "23");
-        if (state == "climbing") Ant.SendMessage("AntClimbUp", 2);
-        if (state == "climbing") GlobalVariables.SetBooleanValue(24, true);
+        if (state == "climbing")
+        {
+            Ant.SendMessage("AntClimbUp", 2);
+            GlobalVariables.SetBooleanValue(24, true);
+        }
         Player.MoveToPoint(state == "vertical" ? new Vector3(0, 30) : new Vector3(30, 1));
         Host.Run(1.9f);
         Host.NextRandom(0);

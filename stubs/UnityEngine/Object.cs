@@ -276,7 +276,7 @@ namespace UnityEngine
     }
 
     /// <summary>A running coroutine: yield null waits a frame, WaitForSeconds waits in game time,
-    /// a nested IEnumerator runs to its end, a Coroutine is waited for.</summary>
+    /// a nested IEnumerator runs to its end.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal static readonly List<Coroutine> all = new List<Coroutine>();
@@ -285,11 +285,10 @@ namespace UnityEngine
         internal bool done;
         int resumeFrame;
         double resumeTime;
-        Coroutine waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
-        internal bool Due => !done && Time.frameCount >= resumeFrame && Host.now >= resumeTime - 1e-6 && (waitFor == null || waitFor.done);
+        internal bool Due => !done && Time.frameCount >= resumeFrame && Host.now >= resumeTime - 1e-6;
 
         internal void Step()
         {
@@ -302,12 +301,10 @@ namespace UnityEngine
                     if (done) return;
                     resumeFrame = Time.frameCount + 1;
                     resumeTime = 0;
-                    waitFor = null;
                     switch (top.Current)
                     {
                         case WaitForSeconds wait: resumeTime = Host.now + wait.seconds; return;
                         case IEnumerator nested: stack.Push(nested); continue;
-                        case Coroutine other: waitFor = other; return;
                         default: return;
                     }
                 }
