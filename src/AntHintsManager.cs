@@ -178,6 +178,7 @@ public class AntHintsManager : Singleton<AntHintsManager>
         {
             hintsToRemove.Add(allHints[20]);
         }
+        InitAvailableHint();
     }
 
     bool gameSaved;
@@ -254,7 +255,6 @@ public class AntHintsManager : Singleton<AntHintsManager>
 
             yield return new WaitForSeconds(0.4f);
 
-            ShouldShowNextHint = false;
             shouldShowTime = false;
         }
 

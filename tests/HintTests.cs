@@ -13,7 +13,7 @@ public class HintTests : GameTest
     static void PressHint() => Find<Button>("Hint").onClick.Invoke();
 
     [Fact]
-    public void TheHintButtonShowsTheNextHintThenTheCooldownTimer()
+    public void TheHintButtonShowsTheHintAgainInItsCooldownAndTheTimerOnceItIsSolved()
     {
         Load("2_LOCATION");
         PressHint();
@@ -25,6 +25,11 @@ public class HintTests : GameTest
         Host.Run(0.7f);
         Assert.False(Content.gameObject.activeSelf);
 
+        PressHint();
+        Host.Run(0.6f);
+        Assert.Equal("Hint01", Content.sprite.name);
+        Host.Run(4.3f);
+        Find("Ant").SendMessage("RemoveHint", 1);
         PressHint();
         Assert.Equal("HintTimeBackground", Content.sprite.name);
         Host.Step();
@@ -60,11 +65,16 @@ public class HintTests : GameTest
     }
 
     [Fact]
-    public void KuchkaHintsAreQueuedAndWrittenOnPause()
+    public void KuchkaHintsAreSkippedAtOnceAndWrittenOnPause()
     {
+        for (int i = 0; i < 17; i++) PlayerPrefs.SetInt("Hint" + (i + 1).ToString("D2") + i, 1);
         Load("2_LOCATION");
         IntroVideoPlayerController.IntroWasShowed = true;
-        foreach (int i in new[] { 1, 2, 3 }) Find("Ant").SendMessage("RemoveKuchkaHint", i);
+        Find("Ant").SendMessage("RemoveKuchkaHint", 1);
+        PressHint();
+        Host.Run(0.6f);
+        Assert.Equal("Hint19", Content.sprite.name);
+        foreach (int i in new[] { 2, 3 }) Find("Ant").SendMessage("RemoveKuchkaHint", i);
         Host.PressKey(KeyCode.Escape);
         Host.Step();
         Assert.Equal(new[] { 1, 1, 0, 1 }, new[] { "Hint1817", "Hint1918", "Hint2019", "Hint2120" }.Select(k => PlayerPrefs.GetInt(k)));
