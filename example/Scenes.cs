@@ -164,7 +164,7 @@ public static class Scenes
         previousLanguage.onClick.AddListener(() => pause.OnLanguageChanged(false));
         nextLanguage.onClick.AddListener(() => pause.OnLanguageChanged(true));
         openGamepad.onClick.AddListener(() => { settings.SetActive(false); gamepad.SetActive(true); });
-        websiteLink.GetComponent<Button>().onClick.AddListener(() => websiteLink._OpenURL("https://www.rallavik.com"));
+        websiteLink.GetComponent<Button>().onClick.AddListener(() => websiteLink._OpenURL("https://example.com"));
     }
 
     static void Location(GameObject root)

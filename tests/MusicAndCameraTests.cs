@@ -118,7 +118,7 @@ public class RateUsTests : GameTest
     {
         Load("2_LOCATION");
         Find<Button>("Website").onClick.Invoke();
-        Assert.Equal(new[] { "https://www.rallavik.com" }, Application.openedURLs);
+        Assert.Equal(new[] { "https://example.com" }, Application.openedURLs);
         KickStarter.cursorManager.walkIcon.size = 0.07f;
         Scenes.menu.SendMessage("SetEmptyCutsceneCursor");
         Assert.Equal(0, KickStarter.cursorManager.waitIcon.size);

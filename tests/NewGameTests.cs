@@ -110,8 +110,8 @@ public class SplashTests : GameTest
 
         Find<Button>("ManagePermission").onClick.Invoke();
         Assert.Contains("AndroidJava: com.unity3d.player.UnityPlayer.currentActivity.getPackageName()", Debug.logs);
-        Assert.Contains(Debug.logs, l => l.Contains("new android.content.Intent(android.settings.APPLICATION_DETAILS_SETTINGS, android.net.Uri.fromParts(package, com.RallaVik.AntVentor, null))"));
-        Assert.Contains(Debug.logs, l => l.EndsWith(".startActivity(new android.content.Intent(android.settings.APPLICATION_DETAILS_SETTINGS, android.net.Uri.fromParts(package, com.RallaVik.AntVentor, null)))"));
+        Assert.Contains(Debug.logs, l => l.Contains("new android.content.Intent(android.settings.APPLICATION_DETAILS_SETTINGS, android.net.Uri.fromParts(package, com.example.game, null))"));
+        Assert.Contains(Debug.logs, l => l.EndsWith(".startActivity(new android.content.Intent(android.settings.APPLICATION_DETAILS_SETTINGS, android.net.Uri.fromParts(package, com.example.game, null)))"));
         Host.SendApplicationMessage("OnApplicationFocus", true);
         Assert.Equal("Splash", Scene);
 

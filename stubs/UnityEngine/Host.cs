@@ -188,12 +188,12 @@ namespace UnityEngine
             platform = RuntimePlatform.WindowsPlayer;
             isEditor = false;
             productName = "AntVentor";
-            identifier = "com.RallaVik.AntVentor";
+            identifier = "com.example.game";
             systemLanguage = SystemLanguage.English;
             openedURLs.Clear();
             quitRequested = false;
             if (!keepData || persistentDataPath == null)
-                persistentDataPath = Directory.CreateTempSubdirectory("antventor-").FullName;
+                persistentDataPath = Directory.CreateTempSubdirectory("game-").FullName;
         }
     }
 
