@@ -36,8 +36,13 @@ public static class Scenes
             return;
         }
         if (!menu) menu = Root("Menu", Menu);
-        // Scenes without an ant get the framework's default player, as the framework places it.
-        scene = Root(name, name == "IntroVideo" ? Intro : name.Contains("_LOCATION") ? Location : root => root.AddComponent<Player>());
+        // Scenes without an ant get the framework's default player, as the framework places it;
+        // MainMenu holds its controller too.
+        scene = Root(name, name == "IntroVideo" ? Intro : name.Contains("_LOCATION") ? Location : root =>
+        {
+            root.AddComponent<Player>();
+            if (name == "MainMenu") root.AddComponent<MainMenuController>();
+        });
     }
 
     static GameObject Root(string name, Action<GameObject> build)
@@ -83,6 +88,8 @@ public static class Scenes
         var exitDialog = Child(main, "ExitDialog", false);
         var howToPlay = Child(panel, "HowToPlayPanel", false);
         var continueButton = MakeButton(buttons, "Continue");
+        var cancelNewGame = MakeButton(newGameDialog, "CancelNewGame");
+        var cancelExit = MakeButton(exitDialog, "CancelExit");
         var newGame = MakeButton(buttons, "NewGame");
         var openGamepad = MakeButton(settings, "Gamepad");
         var previousLanguage = MakeButton(settings, "PreviousLanguage");
@@ -140,12 +147,12 @@ public static class Scenes
             continueButton,
             newGameButton = newGame,
             confirmNewGameButton = MakeButton(newGameDialog, "ConfirmNewGame"),
-            cancelNewGameButton = MakeButton(newGameDialog, "CancelNewGame"),
+            cancelNewGameButton = cancelNewGame,
             settingsButton = MakeButton(buttons, "Settings"),
             aboutButton = MakeButton(buttons, "About"),
             exitButton = MakeButton(buttons, "Exit"),
             confirmExitButton = MakeButton(exitDialog, "ConfirmExit"),
-            cancelExitButton = MakeButton(exitDialog, "CancelExit"),
+            cancelExitButton = cancelExit,
             closeSettingsButton = MakeButton(settings, "CloseSettings"),
             closeAboutButton = MakeButton(about, "CloseAbout"),
             closeGamepadSettingsButton = MakeButton(gamepad, "CloseGamepad"),
@@ -158,12 +165,14 @@ public static class Scenes
             antParts = new[] { Add<Image>(panel, "AntHead"), Add<Image>(panel, "AntBody") },
         });
 
-        // The listeners the scene file wires to the settings controls.
+        // The listeners the scene file wires to the settings controls and the dialogs' Cancel buttons.
         musicSlider.onValueChanged.AddListener(value => pause.OnMusicVolumeChanged());
         sfxSlider.onValueChanged.AddListener(value => pause.OnSFXVolumeChanged());
         previousLanguage.onClick.AddListener(() => pause.OnLanguageChanged(false));
         nextLanguage.onClick.AddListener(() => pause.OnLanguageChanged(true));
         openGamepad.onClick.AddListener(() => { settings.SetActive(false); gamepad.SetActive(true); });
+        cancelNewGame.onClick.AddListener(() => newGameDialog.SetActive(false));
+        cancelExit.onClick.AddListener(() => exitDialog.SetActive(false));
         websiteLink.GetComponent<Button>().onClick.AddListener(() => websiteLink._OpenURL("https://example.com"));
     }
 

@@ -47,7 +47,6 @@ public class PauseMenuTests : GameTest
     [Theory]
     [InlineData("2_LOCATION", "36")]
     [InlineData("Titles", "")]
-    [InlineData("MainMenu", "")]
     [InlineData("2_LOCATION", "climbing")]
     [InlineData("2_LOCATION", "cutscene")]
     [InlineData("2_LOCATION", "no intro")]
@@ -114,12 +113,44 @@ public class PauseMenuTests : GameTest
         Assert.True(Find("MainContent").activeSelf && !Find("HowToPlayPanel").activeSelf);
 
         Click("Exit");
+        Click("CancelExit");
+        Assert.False(Find("ExitDialog").activeSelf);
+        Click("NewGame");
+        Assert.True(Find("NewGameDialog").activeSelf);
+        Click("CancelNewGame");
+        Assert.False(Find("NewGameDialog").activeSelf || Application.quitRequested);
+        Assert.Equal("2_LOCATION", Scenes.scene.name);
+        Click("Exit");
         Assert.True(Find("ExitDialog").activeSelf);
         Escape();
         Assert.True(Panel.activeSelf && !Find("ExitDialog").activeSelf);
         Click("Exit");
         Click("ConfirmExit");
         Assert.True(Application.quitRequested);
+    }
+
+    [Fact]
+    public void TheStartOpensTheMainMenuOrContinuesTheSavedGame()
+    {
+        Program.Main(new[] { "0.1" });
+        Assert.True(Logged("Loaded scene Splash") && Panel.activeSelf && !Find("Continue").activeSelf && !KickStarter.isACOn);
+        Assert.Equal(Color.white, Find<Text>("NewGameText").color);
+        Assert.True(Find<AudioSource>("MenuMusic").isPlaying);
+        Escape();
+        Assert.Equal("Error", MenuSound.clip.name);
+        Click("NewGame");
+        Assert.Equal("IntroVideo", Scenes.scene.name);
+        Host.Run(46);
+        Assert.Equal("1_LOCATION", Scenes.scene.name);
+
+        Load("5_LOCATION");
+        GlobalVariables.SetBooleanValue(12, true);
+        Escape();
+        Scenes.Start(true);
+        Load(Scenes.BuildList[0]);
+        Host.Run(0.1f);
+        Assert.Equal("5_LOCATION", Scenes.scene.name);
+        Assert.True(GlobalVariables.GetBooleanValue(12));
     }
 
     [Fact]
