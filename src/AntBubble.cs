@@ -52,11 +52,14 @@ public class AntBubble : MonoBehaviour
         // seconds after the last stop.
         StartCoroutine(ShowRandomTargetThoughtCoroutine());
 
-        // The handler is never removed, so each Awake adds one more subscription.
-        SceneManager.activeSceneChanged += (Scene arg0, Scene arg1) =>
-        {
-            canShowBubble = true;
-        };
+        // The handler is removed before it is added, so each Awake keeps one subscription.
+        SceneManager.activeSceneChanged -= OnActiveSceneChanged;
+        SceneManager.activeSceneChanged += OnActiveSceneChanged;
+    }
+
+    private static void OnActiveSceneChanged(Scene arg0, Scene arg1)
+    {
+        canShowBubble = true;
     }
 
     private void Update()

@@ -108,9 +108,12 @@ public class AntHintsManager : Singleton<AntHintsManager>
         }
         InitAvailableHint();
 
-        SceneManager.activeSceneChanged += (arg0, arg1) => {
-            canShowHint = true;
-        };
+        SceneManager.activeSceneChanged -= OnActiveSceneChanged;
+        SceneManager.activeSceneChanged += OnActiveSceneChanged;
+    }
+
+    private static void OnActiveSceneChanged(Scene arg0, Scene arg1) {
+        canShowHint = true;
     }
 
     private void OnEnable() {
@@ -236,10 +239,10 @@ public class AntHintsManager : Singleton<AntHintsManager>
             ShouldShowNextHint = true;
         }
 
-        if (ShouldShowNextHint) {
+        // With no hints left available, only the timer is shown.
+        if (ShouldShowNextHint && availableHints.Count > 0) {
             yield return new WaitForSeconds(0.5f);
             hintContent.gameObject.SetActive(false);
-            // Throws if no hints are left available.
             hintContent.sprite = availableHints[0].hintSprite;
             hintContent.transform.localScale = Vector3.zero;
             hintAnimator.runtimeAnimatorController = hintAnimatorController;

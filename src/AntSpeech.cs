@@ -19,7 +19,7 @@ public class AntSpeech : MonoBehaviour
     [SerializeField]
     private Transform speechParent;
     /// <summary>
-    /// Static and reset to true on every active-scene change; the handler is never unsubscribed.
+    /// Static and reset to true on every active-scene change; each Awake replaces the one handler.
     /// </summary>
     public static bool canShowSpeech = true;
 
@@ -39,10 +39,13 @@ public class AntSpeech : MonoBehaviour
 
     private void Awake()
     {
-        SceneManager.activeSceneChanged += (Scene arg0, Scene arg1) =>
-        {
-            canShowSpeech = true;
-        };
+        SceneManager.activeSceneChanged -= OnActiveSceneChanged;
+        SceneManager.activeSceneChanged += OnActiveSceneChanged;
+    }
+
+    private static void OnActiveSceneChanged(Scene arg0, Scene arg1)
+    {
+        canShowSpeech = true;
     }
 
     private void Update()

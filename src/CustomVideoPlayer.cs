@@ -22,6 +22,8 @@ public class CustomVideoPlayer:MonoBehaviour {
     }
 
     private void StopVideo() {
+        // A hide still pending from PlayVideo is cancelled, so the object stays shown.
+        StopAllCoroutines();
         OnVideoCutsceneStateChanged(false);
         videoplayerObject.SetActive(false);
 

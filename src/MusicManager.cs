@@ -48,9 +48,13 @@ public class MusicManager : MonoBehaviour
                 }
 
                 // Rotation starts only if nothing is playing, so moving between locations keeps
-                // the current track going.
+                // the current track going; a silent rotation still running is stopped first, so
+                // only one advances the tracks.
                 if (!IsPlaying() && arg1.name != "Loader")
+                {
+                    StopAllCoroutines();
                     StartCoroutine(PlayMusicsCoroutine());
+                }
             }
 
         };

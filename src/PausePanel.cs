@@ -175,8 +175,8 @@ public class PausePanel : Singleton<PausePanel>
         // panel, so a loaded level never starts paused.
         SceneManager.activeSceneChanged += (arg0, arg1) =>
         {
-            // Until the first scene change this list is null; the volume handlers catch the
-            // exception that follows.
+            // Until the first scene change this list is null; the volume handlers then set only
+            // the options.
             sounds = FindObjectsOfType<AC.Sound>().ToList();
             StartCoroutine(SetPausePanelState(false));
         };
@@ -418,9 +418,9 @@ public class PausePanel : Singleton<PausePanel>
     {
         MusicVolume = musicSlider.value;
 
-        // The catch also handles a null sound list before the first scene change.
+        // Before the first scene change the sound list is null and only the option is set.
         try { 
-            foreach (AC.Sound sound in sounds)
+            foreach (AC.Sound sound in sounds ?? new List<AC.Sound>())
             {
                 if (sound.soundType == AC.SoundType.Music)
                 {
@@ -449,7 +449,7 @@ public class PausePanel : Singleton<PausePanel>
 
         try
         { 
-            foreach (AC.Sound sound in sounds)
+            foreach (AC.Sound sound in sounds ?? new List<AC.Sound>())
             {
                 if (sound.soundType == AC.SoundType.SFX || sound.soundType == AC.SoundType.Other || sound.soundType == AC.SoundType.Speech)
                 {
@@ -541,7 +541,8 @@ public class PausePanel : Singleton<PausePanel>
     }
 
     /// <summary>
-    /// When the app is backgrounded in a location scene, the menu opens, which also autosaves.
+    /// When the app is backgrounded in a location scene, the menu opens and the game saves at once,
+    /// since the menu's own save waits for a frame that a suspended app may never run.
     /// </summary>
     void OnApplicationPause(bool pause)
     {
@@ -552,6 +553,7 @@ public class PausePanel : Singleton<PausePanel>
                 if(SceneManager.GetActiveScene().name.Contains("LOCATION"))
                 {
                     OnOpenMenu();
+                    TryToSaveGame();
                 }
             }
         }

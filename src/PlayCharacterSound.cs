@@ -38,14 +38,17 @@ public class PlayCharacterSound : MonoBehaviour
 
         while (true)
         {
-            // Waits for the frame; the sound then restarts on every frame the sprite stays on it.
+            // Waits for the frame; the sound then plays once until the sprite leaves it.
             while (character.sprite == null || !character.enabled || character.sprite.name != frameName)
             {
                 yield return null;
             }
 
             characterSound.Play();
-            yield return null;
+            while (character.sprite != null && character.enabled && character.sprite.name == frameName)
+            {
+                yield return null;
+            }
         }
     }
 
@@ -66,9 +69,9 @@ public class PlayCharacterSound : MonoBehaviour
 
     public void OnSFXVolumeChanged()
     {
-        // A muted sound stays muted; otherwise it takes the effects volume, without the cached
-        // factor.
-        characterSound.volume = characterSound.volume == 0 ? 0 : PausePanel.SFXVolume;
+        // A muted sound stays muted; otherwise it takes the effects volume times the cached
+        // factor, as when it is enabled.
+        characterSound.volume = characterSound.volume == 0 ? 0 : PausePanel.SFXVolume * cachedVolume;
         OnGameSaved();
     }
 

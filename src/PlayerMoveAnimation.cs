@@ -35,7 +35,7 @@ public class PlayerMoveAnimation : MonoBehaviour
 
     /// <summary>
     /// The stumble check is scheduled once when path movement begins. When movement stops, every
-    /// pending check is cancelled.
+    /// pending check is cancelled, unless a stumble is under way, which still restores the player.
     /// </summary>
     private void Update()
     {
@@ -51,7 +51,7 @@ public class PlayerMoveAnimation : MonoBehaviour
         }
         
         isMoving = false;
-        StopAllCoroutines();
+        if (!isFalled) StopAllCoroutines();
     }
 
     IEnumerator AntFall()

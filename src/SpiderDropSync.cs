@@ -11,9 +11,17 @@ public class SpiderDropSync : MonoBehaviour
 
     [SerializeField] private Animator spiderAnimator;
     [SerializeField] private Animator dropAnimator;
+    private string lastSpriteName;
 
     void Update()
     {
+        // A trigger fires once when the frame is reached, not on every frame it stays.
+        if (spiderSprite.sprite.name == lastSpriteName)
+        {
+            return;
+        }
+        lastSpriteName = spiderSprite.sprite.name;
+
         if (spiderSprite.sprite.name == "SPIDER_Idle_000")
         {
             dropAnimator.SetTrigger("DropSpider0");

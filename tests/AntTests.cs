@@ -111,6 +111,7 @@ public class AntTests : GameTest
         Assert.False(Find<AudioSource>("Footsteps").enabled);
         Assert.True(GlobalVariables.GetBooleanValue(22) && Logged("ActionList AntFallActions"));
         Assert.True(Animator.GetCurrentAnimatorStateInfo(0).IsName("AntWalkFall") && Find<AudioSource>("FallSound").isPlaying);
+        Player.Halt();
         Host.Run(2.5f);
         Assert.Equal((2f, 6f, "AntWalkC", "AntRun"), (Player.walkSpeedScale, Player.runSpeedScale, Player.walkAnimSprite, Player.runAnimSprite));
         Assert.True(Find<AudioSource>("Footsteps").enabled && !GlobalVariables.GetBooleanValue(22));
@@ -203,6 +204,8 @@ public class AntTests : GameTest
         sleeping.sprite = new Sprite("FatAnt_210");
         Host.Run(0.05f);
         Assert.True(snore.isPlaying && !Find<Hotspot>("SleepingAnt").invButtons[0].isDisabled);
+        Host.Run(0.5f);
+        Assert.False(snore.isPlaying);
         var sleepingAnt = sleeping.gameObject;
         sleepingAnt.SendMessage("DisableVolume");
         sleepingAnt.SendMessage("ChangeVolumeState");

@@ -159,6 +159,7 @@ public class PauseMenuTests : GameTest
         Load("2_LOCATION");
         IntroVideoPlayerController.IntroWasShowed = true;
         Host.SendApplicationMessage("OnApplicationPause", true);
+        Assert.True(AutoSave.HasSavedGame());
         Host.Run(0.1f);
         Assert.True(Panel.activeSelf);
 
@@ -224,7 +225,7 @@ public class SettingsTests : GameTest
     {
         Assert.Equal((0.6f, 0.9f), (PausePanel.MusicVolume, PausePanel.SFXVolume));
         Load("2_LOCATION");
-        Assert.True(Logged("KickStarter not initiaized"));
+        Assert.Equal(0.6f, KickStarter.options.volumes[SoundType.Music]);
         var music = Find<Sound>("LocationMusic0");
         var birds = Find<Sound>("Birds");
         birds.relativeVolume = 0.5f;
