@@ -107,7 +107,7 @@ public class MobileInputButtons : Singleton<MobileInputButtons>
 
     private void OnEnable()
     {
-        CustomVideoPlayer.OnVideoCutsceneStateChanged += OnVideoCutsceneSceneChanged;
+        CustomVideoPlayer.OnVideoCutsceneStateChanged += OnVideoCutsceneStateChanged;
     }
     
     private void Update()
@@ -184,7 +184,7 @@ public class MobileInputButtons : Singleton<MobileInputButtons>
     /// <summary>
     /// When a video cutscene ends, the panel is re-shown and the inventory is forced closed.
     /// </summary>
-    private void OnVideoCutsceneSceneChanged(bool state)
+    private void OnVideoCutsceneStateChanged(bool state)
     {
         videoCutsceneShowing = state;
         SetContentState(!state);
@@ -210,6 +210,6 @@ public class MobileInputButtons : Singleton<MobileInputButtons>
 
     private void OnDisable()
     {
-        CustomVideoPlayer.OnVideoCutsceneStateChanged -= OnVideoCutsceneSceneChanged;
+        CustomVideoPlayer.OnVideoCutsceneStateChanged -= OnVideoCutsceneStateChanged;
     }
 }
