@@ -81,9 +81,7 @@ public class AntHintsManager : Singleton<AntHintsManager>
     /// </summary>
     DateTime HintWillBeAvailableAt {
         get {
-            string key = "HintWillBeAvailableAt";
-            DateTime minTime = DateTime.MinValue;
-            return DateTime.Parse(PlayerPrefs.GetString(key, minTime.ToString()));
+            return DateTime.Parse(PlayerPrefs.GetString("HintWillBeAvailableAt", DateTime.MinValue.ToString()));
         }
         set {
             PlayerPrefs.SetString("HintWillBeAvailableAt", value.ToString());
@@ -287,8 +285,8 @@ public class AntHintsManager : Singleton<AntHintsManager>
     }
 
     public void StopHint() {
-        // Also stops any pending Invoke-free coroutine work; the TryToSaveGame Invokes are not
-        // cancelled by this.
+        // Stops the running hint coroutine; the pending TryToSaveGame Invokes are not cancelled by
+        // this.
         StopAllCoroutines();
         hintContent.gameObject.SetActive(false);
         canShowHint = true;

@@ -34,7 +34,7 @@ public class MusicManager : MonoBehaviour
 
             // These scenes silence all music. In "2_LOCATION", any of variables 6, 18 or 19 being
             // set also silences it.
-            if ((arg1.name == "MainMenu" || arg1.name == "1_LOCATION" || arg1.name == "6_LOCATION" || arg1.name == "Titles"))
+            if (arg1.name == "MainMenu" || arg1.name == "1_LOCATION" || arg1.name == "6_LOCATION" || arg1.name == "Titles")
                 StopAll();
             else
             {

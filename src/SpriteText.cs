@@ -6,8 +6,7 @@ public class SpriteText : MonoBehaviour
 
     void Start()
     {
-        var parentTransform = transform.parent;
-        var parentRenderer = parentTransform.GetComponent<Renderer>();
+        var parentRenderer = transform.parent.GetComponent<Renderer>();
         var renderer = GetComponent<Renderer>();
 
         // The same sorting layer and one order higher draw the text just above its parent sprite.
